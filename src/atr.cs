@@ -1,0 +1,12 @@
+namespace E_Storage{
+    /// <summary>
+    /// Atrybut wpisu w DirectoryStorage, brak to pusty wpis
+    /// </summary>
+    public enum atr{
+        brak,
+        katalog,
+        plik,
+        plikNiepelny,
+        skasowany
+    }
+}
