@@ -249,15 +249,15 @@ namespace E_Storage{
             }
             return 0;
         }
-        public void Load(string namee)
+        public void Load(string fileName)
         {
-            if (File.Exists(namee))
+            if (File.Exists(fileName))
             {
-                Stream plik = File.Open(namee, FileMode.Open);
+                Stream plik = File.Open(fileName, FileMode.Open);
                 System.Text.UnicodeEncoding Uni = new System.Text.UnicodeEncoding();
-                BinaryReader plik2 = new BinaryReader(plik, Uni);
+                BinaryReader reader = new BinaryReader(plik, Uni);
                 int v = 0;
-                v = plik2.ReadInt32();
+                v = reader.ReadInt32();
                 if (v > 0)
                 {
                     DirSize = v;
@@ -275,14 +275,14 @@ namespace E_Storage{
                     }
                     for (int q = 0; q < v; q++)
                     {
-                        NazwaPliku[q] = plik2.ReadString();
-                        Skojarzenie[q] = plik2.ReadInt32();
-                        Konto[q] = plik2.ReadInt32();
-                        Dlugosc[q] = plik2.ReadInt32();
-                        PartNum[q] = plik2.ReadInt32();
-                        AtrPlk[q] = (atr)plik2.ReadInt32();
-                        ChunksNumber[q] = plik2.ReadInt32();
-                        MailNumber[q] = plik2.ReadInt32();
+                        NazwaPliku[q] = reader.ReadString();
+                        Skojarzenie[q] = reader.ReadInt32();
+                        Konto[q] = reader.ReadInt32();
+                        Dlugosc[q] = reader.ReadInt32();
+                        PartNum[q] = reader.ReadInt32();
+                        AtrPlk[q] = (atr)reader.ReadInt32();
+                        ChunksNumber[q] = reader.ReadInt32();
+                        MailNumber[q] = reader.ReadInt32();
                     }
                 }
                 plik.Close();
@@ -318,31 +318,31 @@ namespace E_Storage{
         }
 		
 		
-		public void Save(string namee)       {
+		public void Save(string fileName)       {
             Stream plik;
-            if (File.Exists(namee))
+            if (File.Exists(fileName))
             {
-                plik = File.Open(namee, FileMode.Truncate);
+                plik = File.Open(fileName, FileMode.Truncate);
             }
             else
             {
-                plik = File.Open(namee, FileMode.CreateNew);
+                plik = File.Open(fileName, FileMode.CreateNew);
             }
             System.Text.UnicodeEncoding Uni = new System.Text.UnicodeEncoding();
-            BinaryWriter plik2 = new BinaryWriter(plik, Uni);
-            plik2.Write(this.DirSize);
+            BinaryWriter writer = new BinaryWriter(plik, Uni);
+            writer.Write(this.DirSize);
 
 
-            for (int q2 = 0; q2 < this.DirSize; q2++)
+            for (int q = 0; q < this.DirSize; q++)
             {
-                plik2.Write(this.NazwaPliku[q2]);
-                plik2.Write(this.Skojarzenie[q2]);
-                plik2.Write(this.Konto[q2]);
-                plik2.Write(this.Dlugosc[q2]);
-                plik2.Write(this.PartNum[q2]);
-                plik2.Write((int)this.AtrPlk[q2]);
-                plik2.Write(this.ChunksNumber[q2]);
-                plik2.Write(this.MailNumber[q2]);
+                writer.Write(this.NazwaPliku[q]);
+                writer.Write(this.Skojarzenie[q]);
+                writer.Write(this.Konto[q]);
+                writer.Write(this.Dlugosc[q]);
+                writer.Write(this.PartNum[q]);
+                writer.Write((int)this.AtrPlk[q]);
+                writer.Write(this.ChunksNumber[q]);
+                writer.Write(this.MailNumber[q]);
             }
             plik.Close();
 		}
