@@ -254,10 +254,8 @@ namespace E_Storage{
             if (File.Exists(fileName))
             {
                 Stream plik = File.Open(fileName, FileMode.Open);
-                System.Text.UnicodeEncoding Uni = new System.Text.UnicodeEncoding();
-                BinaryReader reader = new BinaryReader(plik, Uni);
-                int v = 0;
-                v = reader.ReadInt32();
+                BinaryReader reader = new BinaryReader(plik, new UnicodeEncoding());
+                int v = reader.ReadInt32();
                 if (v > 0)
                 {
                     DirSize = v;
@@ -328,8 +326,7 @@ namespace E_Storage{
             {
                 plik = File.Open(fileName, FileMode.CreateNew);
             }
-            System.Text.UnicodeEncoding Uni = new System.Text.UnicodeEncoding();
-            BinaryWriter writer = new BinaryWriter(plik, Uni);
+            BinaryWriter writer = new BinaryWriter(plik, new UnicodeEncoding());
             writer.Write(this.DirSize);
 
 
